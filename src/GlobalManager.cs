@@ -16,8 +16,8 @@ public class GlobalManager : MonoBehaviour
 
 	IEnumerator SkipStartScreen()
 	{
-		// Leaves the start screen after 5 seconds if the player has not already done so.
-		yield return new WaitForSeconds(5f);
+		// Leaves the start screen after leaveStartScreenTime if the player has not already done so.
+		yield return new WaitForSeconds(leaveStartScreenTime);
 		if (SceneManager.GetActiveScene().buildIndex == 0)
 		{
 			SkipToNextScene();
@@ -26,8 +26,8 @@ public class GlobalManager : MonoBehaviour
 
 	void Update()
 	{
-		// GetKey is true every frame the key is held, so holding Return keeps skipping scenes.
-		if (Input.GetKey(KeyCode.Return))
+		// GetKeyDown is true only in the frame of the press, so one press skips one scene.
+		if (Input.GetKeyDown(KeyCode.Return))
 		{
 			SkipToNextScene();
 		}

@@ -41,9 +41,8 @@ public class StatsUI : MonoBehaviour
             // The build index doubles as the level number, since the start screen takes index 0.
             levelNameUI.text = "Level " + idx;
         }
-        // GetKey repeats every frame while F1 is held, so the help text flickers instead of
-        // toggling once.
-        if (Input.GetKey(KeyCode.F1))
+        // toggles once a press
+        if (Input.GetKeyDown(KeyCode.F1))
         {
             setShowHelp(!showHelp);
         }
