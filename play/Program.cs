@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class Game
 {
-	static readonly Color White = new Color(1, 1, 1), Red = new Color(1, 0, 0), Green = new Color(0, 1, 0), Blue = new Color(0, 0, 1);
+	public static readonly Color White = new Color(1, 1, 1), Red = new Color(1, 0, 0), Green = new Color(0, 1, 0), Blue = new Color(0, 0, 1);
 
 	public static readonly (string name, Action layout)[] Scenes = { ("Start", StartScreen), ("Level1", Level1), ("Level2", Level2) };
 

@@ -28,8 +28,6 @@ static class Play
 		Assert.Equal(x, v.x, 1);
 		Assert.Equal(y, v.y, 1);
 	}
-
-	public static readonly Color White = new Color(1, 1, 1), Red = new Color(1, 0, 0), Green = new Color(0, 1, 0), Blue = new Color(0, 0, 1);
 }
 
 public class BeamTests
@@ -38,7 +36,7 @@ public class BeamTests
 	public void BeamRunsFromTheLightToWhatItHits()
 	{
 		Play.Level(1);
-		DrawLine first = Play.Beams(Play.White).Single(b => b.transform.position.x == 0);
+		DrawLine first = Play.Beams(Game.White).Single(b => b.transform.position.x == 0);
 		Play.Near(0, 0, Play.Point(first, 0));
 		Play.Near(4.8f, 0, Play.Point(first, 1));
 	}
@@ -50,7 +48,7 @@ public class BeamTests
 		GameObject.Find("Mirror").SetActive(false);
 		LightSource.RefreshBeam();
 		Game.Command("wait 0.2");
-		Play.Near(100, 0, Play.Point(Play.Beams(Play.White).Single(), 1));
+		Play.Near(100, 0, Play.Point(Play.Beams(Game.White).Single(), 1));
 	}
 }
 
@@ -60,7 +58,7 @@ public class MirrorTests
 	public void MirrorReflectsTheBeam()
 	{
 		Play.Level(1);
-		DrawLine reflected = Play.Beams(Play.White).Single(b => b.transform.position.x > 4);
+		DrawLine reflected = Play.Beams(Game.White).Single(b => b.transform.position.x > 4);
 		Play.Near(4.8f, 0, Play.Point(reflected, 0));
 		Play.Near(0.5f, 0.866f, reflected.direction);
 	}
@@ -72,7 +70,7 @@ public class MirrorTests
 		Object.FindObjectOfType<Reflector>().maxReflections = 0;
 		LightSource.RefreshBeam();
 		Game.Command("wait 0.2");
-		Play.Near(4.8f, 0, Play.Point(Play.Beams(Play.White).Single(), 1));
+		Play.Near(4.8f, 0, Play.Point(Play.Beams(Game.White).Single(), 1));
 	}
 }
 
@@ -82,24 +80,24 @@ public class PrismTests
 	public void PrismSplitsItsColourIntoThreeBeams()
 	{
 		Play.Level(2);
-		Play.Near(5, 1.12f, Play.Point(Play.Beams(Play.Red).Single(), 0));
-		Play.Near(0, 1, Play.Beams(Play.Red).Single().direction);
-		DrawLine green = Play.Beams(Play.Green).First(b => b.transform.position.x < 7);
+		Play.Near(5, 1.12f, Play.Point(Play.Beams(Game.Red).Single(), 0));
+		Play.Near(0, 1, Play.Beams(Game.Red).Single().direction);
+		DrawLine green = Play.Beams(Game.Green).First(b => b.transform.position.x < 7);
 		Play.Near(6.12f, 0, Play.Point(green, 0));
 		Play.Near(1, 0, green.direction);
-		Play.Near(5, -1.12f, Play.Point(Play.Beams(Play.Blue).Single(), 0));
-		Play.Near(0, -1, Play.Beams(Play.Blue).Single().direction);
+		Play.Near(5, -1.12f, Play.Point(Play.Beams(Game.Blue).Single(), 0));
+		Play.Near(0, -1, Play.Beams(Game.Blue).Single().direction);
 	}
 
 	[Fact]
 	public void PrismStopsABeamOfAnotherColour()
 	{
 		Play.Level(2);
-		Object.FindObjectOfType<PrismScript>().lineColor = Play.Red;
+		Object.FindObjectOfType<PrismScript>().lineColor = Game.Red;
 		LightSource.RefreshBeam();
 		Game.Command("wait 0.2");
-		Play.Near(3.95f, 0, Play.Point(Play.Beams(Play.White).Single(), 1));
-		Assert.Empty(Play.Beams(Play.Green));
+		Play.Near(3.95f, 0, Play.Point(Play.Beams(Game.White).Single(), 1));
+		Assert.Empty(Play.Beams(Game.Green));
 	}
 }
 
@@ -130,7 +128,7 @@ public class GoalTests
 	public void GoalOfAnotherColourDoesNotCount()
 	{
 		Play.Level(2);
-		GameObject.Find("Goal").GetComponent<InputColorRestriction>().lineColor = Play.Red;
+		GameObject.Find("Goal").GetComponent<InputColorRestriction>().lineColor = Game.Red;
 		Game.Command("click Mirror");
 		Assert.DoesNotContain("RestartButton", Game.Command("wait 1.5"));
 	}
@@ -156,7 +154,7 @@ public class RotateOnClickTests
 		GameObject mirror = GameObject.Find("Mirror");
 		Play.Near(-0.707f, 0.707f, mirror.transform.up);
 		Assert.True(mirror.GetComponent<AudioSource>().isPlaying);
-		Play.Near(0, 1, Play.Beams(Play.White).Single(b => b.transform.position.x > 4).direction);
+		Play.Near(0, 1, Play.Beams(Game.White).Single(b => b.transform.position.x > 4).direction);
 	}
 
 	[Fact]
