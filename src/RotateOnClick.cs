@@ -30,6 +30,8 @@ public class RotateOnClick : MonoBehaviour
 	void OnMouseUp()
 	{
 		isRotating = false;
+		// ends the hold chain, so a quick second press starts only its own
+		StopAllCoroutines();
 	}
 
 	IEnumerator RotateWithDelay()

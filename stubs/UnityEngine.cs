@@ -177,6 +177,7 @@ namespace UnityEngine
 	{
 		internal bool started;
 		public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+		public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
 	}
 
 	public class Canvas : Behaviour { }
@@ -258,7 +259,7 @@ namespace UnityEngine
 		internal static int activeScene, pendingScene = -1;
 		internal static KeyCode key;
 		internal static GameObject mouseDown;
-		static List<(MonoBehaviour owner, IEnumerator routine, float wake)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
+		internal static List<(MonoBehaviour owner, IEnumerator routine, float wake)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
 
 		public static void Start(params (string name, Action layout)[] buildScenes)
 		{
