@@ -42,10 +42,10 @@ public class GlobalManager : MonoBehaviour
 	void SkipToNextScene()
 	{
 		// Requires a Canvas in every scene; FindObjectOfType returning null would throw here.
-		Transform contination = FindObjectOfType<Canvas>().transform.FindChild("ContinueButton");
-		if (contination)
+		Transform continueButton = FindObjectOfType<Canvas>().transform.FindChild("ContinueButton");
+		if (continueButton)
 		{
-			contination.gameObject.SetActive(false);
+			continueButton.gameObject.SetActive(false);
 		}
 
 		Transform clearText = FindObjectOfType<Canvas>().transform.FindChild("ClearText");
