@@ -112,8 +112,6 @@ public class DrawLine : MonoBehaviour
 		endPoint = hit.point;
 		if (obj.tag == "Mirror")
 		{
-			endPoint = hit.point;
-
 			Reflector reflector = hit.collider.GetComponent<Reflector>();
 			// A reflector past its limit still stops the beam but spawns no reflected segment.
 			if (reflector && reflector.CanReflect())
@@ -156,9 +154,9 @@ public class DrawLine : MonoBehaviour
 	void DrawReflectedBeam(RaycastHit2D hit, Vector3 reflectionPoint)
 {
 	//calculate the new end point after reflection bounce off
-	Vector2 temp = Vector2.Reflect(direction, hit.normal);
+	Vector2 reflected = Vector2.Reflect(direction, hit.normal);
 	// The reflection is computed in 2D; z is set back to 1 for the new direction.
-	Vector3 newDir = new Vector3(temp.x, temp.y, 1f);
+	Vector3 newDir = new Vector3(reflected.x, reflected.y, 1f);
 	Debug.Log(
 		"hit point: (" + reflectionPoint.x + ", " + reflectionPoint.y
 		+ "), outVector: (" + newDir.x + ", " + newDir.y + ")");
@@ -172,12 +170,12 @@ public class DrawLine : MonoBehaviour
 		if (template)
 		{
 			//instantiate slightly outside the reflector collider
-			GameObject tmp = Instantiate(template, newStartPoint + newDir * 0.02f, Quaternion.identity);
+			GameObject lineObject = Instantiate(template, newStartPoint + newDir * 0.02f, Quaternion.identity);
 
-			if (tmp)
+			if (lineObject)
 			{
 				Debug.Log("Instantiated new line");
-				DrawLine newLine = tmp.GetComponent<DrawLine>();
+				DrawLine newLine = lineObject.GetComponent<DrawLine>();
 				if (newLine)
 				{
 					newLine.direction = newDir;
