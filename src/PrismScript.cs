@@ -35,16 +35,16 @@ public class PrismScript : InputColorRestriction
         {
             int outputIndex = (inputIndex + i + 1) % 4;
             Collider2D output = edges[outputIndex];
-            Vector3 dir1 = output.transform.up;
+            Vector3 dir = output.transform.up;
             // Starting 0.1 past the edge along its up vector keeps the new beam clear of the
             // prism.
-            Vector3 startPoint1 = output.transform.position + 0.1f * dir1;
-            Color color1 = outputColors[i];
+            Vector3 startPoint = output.transform.position + 0.1f * dir;
+            Color color = outputColors[i];
             Debug.Log("output index 1 (" + outputIndex + "): dir = ("
-                + dir1.x + ", " + dir1.y + ", " + dir1.z
-                + "), start = (" + startPoint1.x + ", " + startPoint1.y + ", " + startPoint1.z
-                + "), color = " + color1);
-            lineDesc.Add(new LineDescription(startPoint1, dir1, color1));
+                + dir.x + ", " + dir.y + ", " + dir.z
+                + "), start = (" + startPoint.x + ", " + startPoint.y + ", " + startPoint.z
+                + "), color = " + color);
+            lineDesc.Add(new LineDescription(startPoint, dir, color));
         }
     }
 }
